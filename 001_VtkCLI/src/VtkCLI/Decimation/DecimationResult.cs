@@ -1,4 +1,5 @@
 using System;
+using Galmeria.Common.ValueObjects.Common;
 
 namespace VtkCLI.Decimation
 {

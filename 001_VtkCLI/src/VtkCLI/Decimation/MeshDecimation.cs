@@ -1,3 +1,5 @@
+using Galmeria.Common.ValueObjects.Common;
+
 namespace VtkCLI.Decimation
 {
     /// <summary>
@@ -41,6 +43,16 @@ namespace VtkCLI.Decimation
         public double FractionOfCellsToDecimate => _fractionOfCellsToDecimate;
 
         public double MaxRelativeChangingOfTotalArea => _maxRelativeChangingOfTotalArea;
+
+        /// <summary>
+        /// Decimates a triangle mesh with these settings; the input mesh is not changed.
+        /// </summary>
+        public DecimationResult Decimate(Primitives.Mesh mesh)
+        {
+            Guard.ThrowIf.Argument.IsNull(mesh, nameof(mesh));
+            return new QuadricDecimation(mesh, _fractionOfCellsToDecimate, _maxRelativeChangingOfTotalArea,
+                _areaErrorAccumulationType).Run();
+        }
 
         private double _fractionOfCellsToDecimate;
         private double _maxRelativeChangingOfTotalArea;
