@@ -1,4 +1,3 @@
-using System;
 using Galmeria.Common.ValueObjects.Common;
 
 namespace VtkCLI.Decimation
@@ -22,9 +21,6 @@ namespace VtkCLI.Decimation
             // The null check runs after the fields are assigned, but a null mesh still throws, so
             // no result with a null mesh escapes the constructor.
             Guard.ThrowIf.Argument.IsNull(decimatedMesh, nameof(decimatedMesh));
-
-            // Keeps the instance alive through the end of construction.
-            GC.KeepAlive(this);
         }
 
         /// <summary>
